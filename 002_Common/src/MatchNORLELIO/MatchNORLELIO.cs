@@ -257,9 +257,9 @@ namespace MatchNORLELIO
 
 			QueryPerformanceFrequency(out t0);
 			// Ticks per millisecond. Example: a frequency of 3,000,000 gives 3000, so t = 6000
-			// ticks prints 2.00 ms.
+			// ticks over cntr = 2 matched pairs prints 1.00 ms.
 			double freq = t0 / 1000.0;
-			Console.Write(String.Format("\nAverage match time = {0:0.00} ms\n", (t / freq)));
+			Console.Write(String.Format("\nAverage match time = {0:0.00} ms\n", (cntr > 0 ? t / cntr : 0) / freq));
 
 			wr.Close();
 			rd.Close();
