@@ -48,7 +48,7 @@ namespace BMP2NORLELIO
 
             // All file names, including the command-line ones, are resolved against the
             // executable's directory.
-            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             // Activate the SDK license with your CustomerID & Token files
             LicenseCheck.ActivateSDKLicense(path + "\\CustomerID.dat", path + "\\token.dat");

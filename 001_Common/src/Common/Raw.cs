@@ -84,7 +84,7 @@ namespace Common
                 ldiff = 0;
 
             // Copy IMG data into line buffer in preparation for line arrangement
-            if (bmpPointer.Length >= (1078 + (Height * Width)))
+            if (bmpPointer.Length >= (1078 + (Height * (Width + ldiff))))
             {
                 for (uint iindex = 0; iindex < Height; iindex++)
                 {

@@ -167,7 +167,7 @@ namespace MatchNORLELIO
 			Console.Write(Inovix_FP_SDK_API_CSWrapper.CopyrightFPW());
 			// All file paths, including the license files and the list arguments, are resolved
 			// against the executable's own directory.
-			String dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			String dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
 			// Runs before argument checking. Whatever the result, the tool continues, possibly in
 			// evaluation mode.
