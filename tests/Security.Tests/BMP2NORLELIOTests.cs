@@ -50,6 +50,16 @@ namespace Security.Tests
             }
         }
 
+        [Fact]
+        public void ARefusedConversionIsReported()
+        {
+            using var folder = new Folder();
+            folder.Write("blank.bmp", Folder.Bmp(250, 260, (x, y) => 128));
+            var (code, output) = folder.Run("BMP2NORLELIO", "4", "blank.bmp", "blank.t");
+            Assert.Equal(256 - 13, code);
+            Assert.EndsWith("RawNORLELIO_2_FMR378NORLELIO returned error code -13\n", output);
+        }
+
         [Theory]
         [InlineData("signature")]
         [InlineData("depth")]

@@ -132,16 +132,24 @@ namespace BMP2NORLELIO
                     FileUtility.WriteAllBytes(path + "\\" + args[2], data.Data);
                     break;
                 case 3:
-                    // The conversion status is not checked. On failure outfpt.Data is null, and
-                    // WriteAllBytes would then throw.
-                    Inovix_FP_SDK_API_CSWrapper.RawNORLELIO_2_PackedFTP(data, out outfpt);
+                    Status = Inovix_FP_SDK_API_CSWrapper.RawNORLELIO_2_PackedFTP(data, out outfpt);
+                    if (Status != Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_OK)
+                    {
+                        Console.WriteLine(String.Format("RawNORLELIO_2_PackedFTP returned error code {0}", Status));
+                        return Status;
+                    }
                     FileUtility.WriteAllBytes(path + "\\" + args[2], outfpt.Data);
                     break;
                 case 4:
                     // The quality score is rounded to the nearest byte, for example 72.6 + 0.5
                     // becomes 73. Position and impression are passed as 0, which means unknown
                     // finger and live-scan plain.
-                    Inovix_FP_SDK_API_CSWrapper.RawNORLELIO_2_FMR378NORLELIO(data, (byte)(quality + 0.5), (byte)0, (byte)0, (UInt16)Height, (UInt16)Width, out outfpt);
+                    Status = Inovix_FP_SDK_API_CSWrapper.RawNORLELIO_2_FMR378NORLELIO(data, (byte)(quality + 0.5), (byte)0, (byte)0, (UInt16)Height, (UInt16)Width, out outfpt);
+                    if (Status != Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_OK)
+                    {
+                        Console.WriteLine(String.Format("RawNORLELIO_2_FMR378NORLELIO returned error code {0}", Status));
+                        return Status;
+                    }
                     FileUtility.WriteAllBytes(path + "\\" + args[2], outfpt.Data);
                     break;
                 default:

@@ -68,6 +68,10 @@ namespace Common
             if (Planes != 1 || BitCount != 8 || Compression != 0)
                 return (-1);
 
+            // A negative (top-down) height reads as a huge one; an image larger than the file is rejected.
+            if ((UInt64)Width * Height > (UInt64)bmpPointer.Length)
+                return -1;
+
             // Allocate buffer for image
             IMG_Buffer = new Byte[Width * Height];
 
