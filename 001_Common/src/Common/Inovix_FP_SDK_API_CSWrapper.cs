@@ -560,7 +560,7 @@ namespace Common
          */
         public static unsafe string CopyrightFPW()
         {
-            // Reads the NUL-terminated native string byte by byte and decodes it as UTF-7. The
+            // Reads the NUL-terminated native string byte by byte and decodes it as UTF-8. The
             // native buffer is never freed here.
             string str = "";
 
@@ -577,7 +577,7 @@ namespace Common
             for (int i = 0; i < len; i++)
                 byteStrArray[i] = tmp_str[i];
 
-            str = System.Text.Encoding.UTF7.GetString(byteStrArray, 0, byteStrArray.Length);
+            str = System.Text.Encoding.UTF8.GetString(byteStrArray, 0, byteStrArray.Length);
             return str;
         }
     }

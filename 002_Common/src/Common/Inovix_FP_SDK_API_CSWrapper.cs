@@ -465,7 +465,7 @@ namespace Common
 
 		/// <summary>
 		/// The SDK returns a zero-terminated byte string. Its length is found by scanning for the
-		/// terminator, then the bytes are decoded as UTF-7.
+		/// terminator, then the bytes are decoded as UTF-8.
 		/// </summary>
 		public static unsafe string CopyrightFPW()
 		{
@@ -477,7 +477,7 @@ namespace Common
 
 			byte[] bytes = new byte[len];
 			for (int i = 0; i < len; ++i) bytes[i] = *(r + i);
-			System.Text.Encoding enc = new System.Text.UTF7Encoding(); x = enc.GetString(bytes, 0, bytes.Length); return x;
+			System.Text.Encoding enc = new System.Text.UTF8Encoding(); x = enc.GetString(bytes, 0, bytes.Length); return x;
 		}
 	}// END Inovx_FP_SDK_API_CSWrapper class definition
 }

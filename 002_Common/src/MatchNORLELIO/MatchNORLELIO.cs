@@ -36,7 +36,13 @@ namespace MatchNORLELIO
 			}
 
 			// First line contains number of minutiae
-			Int32 nLines = Int32.Parse(sr.ReadLine());
+			Int32 nLines;
+			if (!Int32.TryParse(sr.ReadLine(), out nLines))
+			{
+				Console.Write("\nWrong format line = 0\n");
+				sr.Close();
+				return Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_ERROR;
+			}
 			if (nLines > Inovix_FP_SDK_API_CSWrapper.MAX_MINUTIAE_IN_NORLELIO)
 			{
 				Console.Write(String.Format("\ntoo many minutiae {0}\n", nLines));
@@ -46,9 +52,9 @@ namespace MatchNORLELIO
 			outRawNORLELIO = new Inovix_FP_SDK_API_CSWrapper.NORLELIOData();
 			// Allocate Raw NORLELIO data as 4 integers for each line we read: type, x, y, orientation;
 			outRawNORLELIO.Data = new Byte[nLines * Inovix_FP_SDK_API_CSWrapper.MINData_Size];
-			// If the file ends early, the records not read stay zero, yet Size below still counts
-			// nLines records.
-			for (int i = 0; !sr.EndOfStream && (i < nLines); i++)
+			// If the file ends early, Size below counts only the records read.
+			int i = 0;
+			for (; !sr.EndOfStream && (i < nLines); i++)
 			{
 				// \d+ matches digits only, so a minus sign is not captured as part of a value.
 				System.Text.RegularExpressions.Regex regex = new Regex(@"(\d+)\s*,\s*(\d+)\s*,\s*(\d+)\s*,\s*(\d+)");
@@ -75,7 +81,7 @@ namespace MatchNORLELIO
 			sr.Close();
 
 			outRawNORLELIO.Format = Inovix_FP_SDK_API_CSWrapper.NORLELIOFormat.NORLELIO_FORMAT_RAW;
-			outRawNORLELIO.Size = (UInt32)(nLines * Inovix_FP_SDK_API_CSWrapper.MINData_Size);
+			outRawNORLELIO.Size = (UInt32)(i * Inovix_FP_SDK_API_CSWrapper.MINData_Size);
 			return Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_OK;
 		}
 
@@ -87,12 +93,20 @@ namespace MatchNORLELIO
 		{
 			outRawNORLELIO = new Inovix_FP_SDK_API_CSWrapper.NORLELIOData();
 			outRawNORLELIO.Format = Inovix_FP_SDK_API_CSWrapper.NORLELIOFormat.NORLELIO_FORMAT_RAW;
-			using (FileStream fsSource = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+			try
 			{
-				// Read the source file into a byte array.
-				outRawNORLELIO.Data = new byte[fsSource.Length];
-				// A single Read is trusted to fill the whole buffer.
-				fsSource.Read(outRawNORLELIO.Data, 0, (Int32)fsSource.Length);
+				using (FileStream fsSource = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+				{
+					// Read the source file into a byte array.
+					outRawNORLELIO.Data = new byte[fsSource.Length];
+					// A single Read is trusted to fill the whole buffer.
+					fsSource.Read(outRawNORLELIO.Data, 0, (Int32)fsSource.Length);
+				}
+			}
+			catch (Exception x)
+			{
+				Console.Write(String.Format("\ncan't open file {0}\n{1}\n", fileName, x.Message));
+				return Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_ERROR;
 			}
 
 
@@ -106,11 +120,20 @@ namespace MatchNORLELIO
 			Int32 res = Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_OK;
 			byte[] readBytes = null;
 			Inovix_FP_SDK_API_CSWrapper.NORLELIOData norleLio = new Inovix_FP_SDK_API_CSWrapper.NORLELIOData();
-			using (FileStream fsSource = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+			try
 			{
-				// Read the source file into a byte array.
-				readBytes = new byte[fsSource.Length];
-				fsSource.Read(readBytes, 0, (Int32)fsSource.Length);
+				using (FileStream fsSource = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+				{
+					// Read the source file into a byte array.
+					readBytes = new byte[fsSource.Length];
+					fsSource.Read(readBytes, 0, (Int32)fsSource.Length);
+				}
+			}
+			catch (Exception x)
+			{
+				Console.Write(String.Format("\ncan't open file {0}\n{1}\n", fileName, x.Message));
+				outRawNORLELIO = null;
+				return Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_ERROR;
 			}
 
 
@@ -130,12 +153,21 @@ namespace MatchNORLELIO
 			Inovix_FP_SDK_API_CSWrapper.NORLELIOData fmr378 = new Inovix_FP_SDK_API_CSWrapper.NORLELIOData();
 			fmr378.Data = null;
 			fmr378.Format = Inovix_FP_SDK_API_CSWrapper.NORLELIOFormat.NORLELIO_FORMAT_FMR378;
-			using (FileStream fsSource = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+			try
 			{
-				// Read the source file into a byte array.
-				fmr378.Data = new byte[fsSource.Length];
-				fsSource.Read(fmr378.Data, 0, (Int32)fsSource.Length);
-				fmr378.Size = (UInt32)fmr378.Data.Length;
+				using (FileStream fsSource = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+				{
+					// Read the source file into a byte array.
+					fmr378.Data = new byte[fsSource.Length];
+					fsSource.Read(fmr378.Data, 0, (Int32)fsSource.Length);
+					fmr378.Size = (UInt32)fmr378.Data.Length;
+				}
+			}
+			catch (Exception x)
+			{
+				Console.Write(String.Format("\ncan't open file {0}\n{1}\n", fileName, x.Message));
+				outRawNORLELIO = null;
+				return Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_ERROR;
 			}
 
 
@@ -220,6 +252,7 @@ namespace MatchNORLELIO
 						break;
 					default:
 						Console.Write("format: 1=raw txt, 2=raw binary, 3=packed, 4=fmr378\n");
+						wr.Close();
 						rd.Close();
 						return 0;
 
@@ -240,8 +273,10 @@ namespace MatchNORLELIO
 				Double outScore;
 				// The timing brackets only the match call, not template loading.
 				QueryPerformanceCounter(out t1);
-				if (Inovix_FP_SDK_API_CSWrapper.matchRawFPTs(norlelio1, norlelio2, out outScore) == 0)
+				if (Inovix_FP_SDK_API_CSWrapper.matchRawFPTs(norlelio1, norlelio2, out outScore) != Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_OK)
 				{
+					wr.Close();
+					rd.Close();
 					return -1;
 				}
 				QueryPerformanceCounter(out t2);
