@@ -23,16 +23,16 @@ namespace BMP2NORLELIO
         {
 
             StreamWriter Outfile = File.CreateText(filename);
-            int number = (int)(inRawNORLELIO.Size/16);
+            int number = (int)(inRawNORLELIO.Size/Inovix_FP_SDK_API_CSWrapper.MINData_Size);
             Outfile.WriteLine(String.Format("{0}", number));
             byte [] inRaw = inRawNORLELIO.Data;
             for (int i = 0; i < number; i++)
             {
                  Outfile.WriteLine(String.Format("{0}, {1}, {2}, {3}",
-                 System.BitConverter.ToInt32(inRaw, i*16),
-                 System.BitConverter.ToInt32(inRaw, i*16 + 4),
-                 System.BitConverter.ToInt32(inRaw, i*16 + 8),
-                 System.BitConverter.ToInt32(inRaw, i*16 + 12)));
+                 System.BitConverter.ToInt32(inRaw, i*Inovix_FP_SDK_API_CSWrapper.MINData_Size),
+                 System.BitConverter.ToInt32(inRaw, i*Inovix_FP_SDK_API_CSWrapper.MINData_Size + 4),
+                 System.BitConverter.ToInt32(inRaw, i*Inovix_FP_SDK_API_CSWrapper.MINData_Size + 8),
+                 System.BitConverter.ToInt32(inRaw, i*Inovix_FP_SDK_API_CSWrapper.MINData_Size + 12)));
             }
             Outfile.Close();
         }
@@ -115,7 +115,7 @@ namespace BMP2NORLELIO
 
             QueryPerformanceCounter(out t2);
             Console.Write(String.Format("\ngenerateRawNORLELIO time = {0:0.00} ms\n", (t2 - t1)/frequency));
-            Console.Write(String.Format("template has {0} minutiae\n", data.Size/16));
+            Console.Write(String.Format("template has {0} minutiae\n", data.Size/Inovix_FP_SDK_API_CSWrapper.MINData_Size));
             rawBuffer = null;
 
 
@@ -142,9 +142,8 @@ namespace BMP2NORLELIO
                     break;
                 case 4:
                     // The quality score is rounded to the nearest byte, for example 72.6 + 0.5
-                    // becomes 73. Position and impression are passed as 0, which means unknown
-                    // finger and live-scan plain.
-                    Status = Inovix_FP_SDK_API_CSWrapper.RawNORLELIO_2_FMR378NORLELIO(data, (byte)(quality + 0.5), (byte)0, (byte)0, (UInt16)Height, (UInt16)Width, out outfpt);
+                    // becomes 73.
+                    Status = Inovix_FP_SDK_API_CSWrapper.RawNORLELIO_2_FMR378NORLELIO(data, (byte)(quality + 0.5), Inovix_FP_SDK_API_CSWrapper.FINGPOS_UK, Inovix_FP_SDK_API_CSWrapper.IMPTYPE_LSP, (UInt16)Height, (UInt16)Width, out outfpt);
                     if (Status != Inovix_FP_SDK_API_CSWrapper.FPAPI_OPERATION_OK)
                     {
                         Console.WriteLine(String.Format("RawNORLELIO_2_FMR378NORLELIO returned error code {0}", Status));
