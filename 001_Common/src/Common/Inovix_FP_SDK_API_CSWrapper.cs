@@ -10,8 +10,8 @@ namespace Common
         /** The name of the IFPAPI dynamic library */
         const string DllName = "Inovix.SDK.FP.API.dll";
         /// <summary>
-        /// The byte size of one raw minutia record: four 4-byte ints, as in MINData. The demo
-        /// divides the template Size by 16 to count minutiae.
+        /// The byte size of one raw minutia record: four 4-byte ints, as in MINData. BMP2NORLELIO
+        /// divides the template Size by it to count minutiae.
         /// </summary>
         public const int MINData_Size = 16;
 
@@ -382,7 +382,7 @@ namespace Common
                 if (Status == FPAPI_OPERATION_OK)
                 {
                     outRawNORLELIO.Size = Output.Size;
-                    outRawNORLELIO.Data = new byte[(int)(outRawNORLELIO.Size)];
+                    outRawNORLELIO.Data = new byte[outRawNORLELIO.Size];
                     System.Runtime.InteropServices.Marshal.Copy((IntPtr)Output.Data, outRawNORLELIO.Data, 0, (int)outRawNORLELIO.Size);
                     outRawNORLELIO.Format = Output.Format;
                     free_FPAPI_mem(Output.Data);
@@ -398,7 +398,7 @@ namespace Common
         /// </summary>
         public static unsafe int RawNORLELIO_2_PackedFTP(NORLELIOData inRawNORLELIO, out NORLELIOData outPackedNORLELIO)
         {
-            int Status = 0; ;
+            int Status = 0;
 
             IFPTData iRawNORLELIO;
 
@@ -416,7 +416,7 @@ namespace Common
             {
                 outPackedNORLELIO.Format = oPackedNORLELIO.Format;
                 outPackedNORLELIO.Size = oPackedNORLELIO.Size;
-                outPackedNORLELIO.Data = new byte[(int)(outPackedNORLELIO.Size)];
+                outPackedNORLELIO.Data = new byte[outPackedNORLELIO.Size];
                 System.Runtime.InteropServices.Marshal.Copy((IntPtr)oPackedNORLELIO.Data, outPackedNORLELIO.Data, 0, (int)outPackedNORLELIO.Size);
                 free_FPAPI_mem(oPackedNORLELIO.Data);
             }
@@ -431,7 +431,7 @@ namespace Common
         /// </summary>
         public static unsafe int RawNORLELIO_2_FMR378NORLELIO(NORLELIOData inRawNORLELIO, byte finger_quality, byte finger_position, byte impression_type, UInt16 y_size, UInt16 x_size, out NORLELIOData outFMR378NORLELIO)
         {
-            int Status = 0; ;
+            int Status = 0;
 
             IFPTData iRawNORLELIO;
 
@@ -449,7 +449,7 @@ namespace Common
             {
                 outFMR378NORLELIO.Format = oFMR378NORLELIO.Format;
                 outFMR378NORLELIO.Size = oFMR378NORLELIO.Size;
-                outFMR378NORLELIO.Data = new byte[(int)(outFMR378NORLELIO.Size)];
+                outFMR378NORLELIO.Data = new byte[outFMR378NORLELIO.Size];
                 System.Runtime.InteropServices.Marshal.Copy((IntPtr)oFMR378NORLELIO.Data, outFMR378NORLELIO.Data, 0, (int)outFMR378NORLELIO.Size);
                 free_FPAPI_mem(oFMR378NORLELIO.Data);
             }
@@ -463,7 +463,7 @@ namespace Common
         /// </summary>
         public static unsafe int matchRawFPTs(NORLELIOData inRawNORLELIO1, NORLELIOData inRawNORLELIO2, out double outMatchScore)
         {
-            int Status = 0; ;
+            int Status = 0;
             double MatchScore = 0;
             outMatchScore = 0;
 
@@ -496,7 +496,7 @@ namespace Common
 
         public static unsafe int PackedFTP_2_RawNORLELIO(NORLELIOData inPackedNORLELIO, out NORLELIOData outRawNORLELIO)
         {
-            int Status = 0; ;
+            int Status = 0;
 
             IFPTData iPackedNORLELIO;
 
@@ -514,7 +514,7 @@ namespace Common
             {
                 outRawNORLELIO.Format = oRawNORLELIO.Format;
                 outRawNORLELIO.Size = oRawNORLELIO.Size;
-                outRawNORLELIO.Data = new byte[(int)(outRawNORLELIO.Size)];
+                outRawNORLELIO.Data = new byte[outRawNORLELIO.Size];
                 System.Runtime.InteropServices.Marshal.Copy((IntPtr)oRawNORLELIO.Data, outRawNORLELIO.Data, 0, (int)outRawNORLELIO.Size);
                 free_FPAPI_mem(oRawNORLELIO.Data);
             }
@@ -526,7 +526,7 @@ namespace Common
 
         public static unsafe int FMR378NORLELIO_2_RawNORLELIO(NORLELIOData inFMR378NORLELIO, out NORLELIOData outRawNORLELIO)
         {
-            int Status = 0; ;
+            int Status = 0;
 
             IFPTData iFMR378NORLELIO;
 
@@ -545,7 +545,7 @@ namespace Common
             {
                 outRawNORLELIO.Format = oRawNORLELIO.Format;
                 outRawNORLELIO.Size = oRawNORLELIO.Size;
-                outRawNORLELIO.Data = new byte[(int)(outRawNORLELIO.Size)];
+                outRawNORLELIO.Data = new byte[outRawNORLELIO.Size];
                 System.Runtime.InteropServices.Marshal.Copy((IntPtr)oRawNORLELIO.Data, outRawNORLELIO.Data, 0, (int)outRawNORLELIO.Size);
                 free_FPAPI_mem(oRawNORLELIO.Data);
             }
@@ -562,8 +562,6 @@ namespace Common
         {
             // Reads the NUL-terminated native string byte by byte and decodes it as UTF-8. The
             // native buffer is never freed here.
-            string str = "";
-
             byte* tmp_str = CopyrightFP();
 
             int len = 0;
@@ -577,8 +575,7 @@ namespace Common
             for (int i = 0; i < len; i++)
                 byteStrArray[i] = tmp_str[i];
 
-            str = System.Text.Encoding.UTF8.GetString(byteStrArray, 0, byteStrArray.Length);
-            return str;
+            return System.Text.Encoding.UTF8.GetString(byteStrArray, 0, byteStrArray.Length);
         }
     }
 }
