@@ -12,14 +12,14 @@ namespace Common
             byte[] bytes;
             using (var fStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                int n = 0;
-                int N = (int)fStream.Length;
-                bytes = new byte[N];
-                while (N > 0)
+                int offset = 0;
+                int remaining = (int)fStream.Length;
+                bytes = new byte[remaining];
+                while (remaining > 0)
                 {
-                    int nn = fStream.Read(bytes, n, N);
-                    n += nn;
-                    N -= nn;
+                    int bytesRead = fStream.Read(bytes, offset, remaining);
+                    offset += bytesRead;
+                    remaining -= bytesRead;
                 }
                 
             }
