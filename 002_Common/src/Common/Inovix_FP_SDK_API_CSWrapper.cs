@@ -469,7 +469,6 @@ namespace Common
 		/// </summary>
 		public static unsafe string CopyrightFPW()
 		{
-			String x = "";
 			byte* r = CopyrightFP();
 
 			int len = 0;
@@ -477,7 +476,7 @@ namespace Common
 
 			byte[] bytes = new byte[len];
 			for (int i = 0; i < len; ++i) bytes[i] = *(r + i);
-			System.Text.Encoding enc = new System.Text.UTF8Encoding(); x = enc.GetString(bytes, 0, bytes.Length); return x;
+			return System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
 		}
-	}// END Inovx_FP_SDK_API_CSWrapper class definition
+	}// END Inovix_FP_SDK_API_CSWrapper class definition
 }
