@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Runtime.InteropServices;
 using Common;
 using System.Reflection;
@@ -57,8 +56,8 @@ namespace MatchNORLELIO
 			for (; !sr.EndOfStream && (i < nLines); i++)
 			{
 				// \d+ matches digits only, so a minus sign is not captured as part of a value.
-				System.Text.RegularExpressions.Regex regex = new Regex(@"(\d+)\s*,\s*(\d+)\s*,\s*(\d+)\s*,\s*(\d+)");
-				System.Text.RegularExpressions.Match match = regex.Match(sr.ReadLine());
+				Regex regex = new Regex(@"(\d+)\s*,\s*(\d+)\s*,\s*(\d+)\s*,\s*(\d+)");
+				Match match = regex.Match(sr.ReadLine());
 
 				if (match.Success == false)
 				{
@@ -171,7 +170,7 @@ namespace MatchNORLELIO
 			}
 
 
-			// Test of some of FMR378 API functions:
+			// FMR378 input is converted to raw here, since matching works on raw templates only.
 			res = Inovix_FP_SDK_API_CSWrapper.FMR378NORLELIO_2_RawNORLELIO(fmr378, out outRawNORLELIO);
 			fmr378.Data = null;
 			return res;
@@ -205,7 +204,7 @@ namespace MatchNORLELIO
 			// evaluation mode.
 			LicenseCheck.ActivateSDKLicense(dir + "\\CustomerID.dat", dir + "\\token.dat");
 
-			if (args.Count() != 3)
+			if (args.Length != 3)
 			{
 				Console.Write("Error arguments:\n");
 				Console.Write("match format in_match_list.txt out_score_list.txt\n");
@@ -281,7 +280,7 @@ namespace MatchNORLELIO
 				}
 				QueryPerformanceCounter(out t2);
 				// t accumulates raw performance-counter ticks from every successful match.
-				t += (t2 - t1) * 1.0;
+				t += t2 - t1;
 				wr.WriteLine(String.Format("{0}, {1}, {2:0.000000}", fn1, fn2, outScore)); // match returned okay
 				Console.Write(String.Format("\r {0}", ++cntr));
 
