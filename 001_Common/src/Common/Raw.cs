@@ -8,9 +8,7 @@ namespace Common
     {
         int filesize(string ifile)
         {
-            int res = 0;
-            res = (int)(new FileInfo(ifile).Length);
-            return res;
+            return (int)(new FileInfo(ifile).Length);
         }
 
         int load_file(string ifile, ref Byte[] odata, ref int ofsize)
