@@ -9,11 +9,7 @@ namespace Common
 
         private int filesize(string ifile)
         {
-            int len = 0;
-
-            len = (int)new System.IO.FileInfo(ifile).Length;
-
-            return len;
+            return (int)new System.IO.FileInfo(ifile).Length;
         }
 
         private int load_file(string ifile, ref byte[] odata, ref int ofsize)
@@ -55,11 +51,11 @@ namespace Common
             Width = BitConverter.ToUInt32(bmpInfo, 18);
             Height = BitConverter.ToUInt32(bmpInfo, 22);
 
-            uint i, j;
+            uint padding, j;
 
             // Planes is fixed to 1 rather than read from the header, so only bit depth and
             // compression are checked.
-            UInt32 Planes = (UInt32)1;
+            UInt32 Planes = 1;
             UInt16 BitsPerPixel = BitConverter.ToUInt16(bmpInfo, 28);
             j = BitConverter.ToUInt32(bmpInfo, 30);
 
@@ -69,15 +65,15 @@ namespace Common
 
             // Each stored row is padded to a multiple of 4 bytes; width 10 gives 2 pad bytes, so
             // rows are 12 bytes apart.
-            i = Width % 4;
-            if (i != 0)
-                i = 4 - i;
+            padding = Width % 4;
+            if (padding != 0)
+                padding = 4 - padding;
             else
-                i = 0;
+                padding = 0;
 
             // Sizes are computed as long so a huge width times height cannot wrap before the
             // length check.
-            if (bmpPointer.Length >= 1078 + ((long)Height * ((long)Width + i)))
+            if (bmpPointer.Length >= 1078 + ((long)Height * ((long)Width + padding)))
             {
                 bmp = new byte[(long)Width * Height];
 
@@ -87,7 +83,7 @@ namespace Common
                 {
                     // Bitmap rows are stored bottom-up, so file row j goes to output row
                     // Height-1-j, dropping the padding.
-                    System.Buffer.BlockCopy(bmpPointer, (int)(1078 + (j * (Width + i))), bmp, (int)((Height - j - 1) * Width), (int)Width);
+                    System.Buffer.BlockCopy(bmpPointer, (int)(1078 + (j * (Width + padding))), bmp, (int)((Height - j - 1) * Width), (int)Width);
                 }
                 buffer = bmp;
             }
